@@ -42,7 +42,9 @@ namespace ControlLibrary
                     if ( store == null ) MakeLink( link, Environment.ProcessPath!, data.argment, data.description, Environment.ProcessPath!, data.iconNo );
                     else
                     {
-                        File.WriteAllText( data.batchFile, store.cmd + "\r\nstart \"\" \"" + store.protocol + data.argment + " " + store.files + "\"\r\n" );
+                        // The words URL-encoded (% doubled for cmd), so that only the quoted files hold spaces.
+                        File.WriteAllText( data.batchFile, store.cmd + "\r\nstart \"\" " + store.protocol
+                                           + Uri.EscapeDataString( data.argment + " " ).Replace( "%", "%%" ) + store.files + "\r\n" );
                         MakeLink( link, data.batchFile, "", data.description, store.moduleIcon, 0 );
                     }
                     msg = data.japan ? "送るに登録しました。" : "Added to Send To.";
