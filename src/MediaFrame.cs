@@ -265,7 +265,7 @@ namespace _3DPlayer
             _media.Visibility = System.Windows.Visibility.Collapsed;
             media.ToolTip = string.Empty;
             media.Source = null;
-            EventMedia?.Invoke( this, new MediaEventArgs( MediaEventArgs.EndState.Failed, Path ) );
+            EventMedia?.Invoke( this, new MediaEventArgs( MediaEventArgs.EndState.Failed, _fileName ) );
         }
 
         public void Play()

@@ -86,7 +86,7 @@ namespace _3DPlayer.Properties
                     xWriter.WriteEndElement();
                 }
             }
-            catch { }
+            catch ( System.Exception ex ) { System.Windows.MessageBox.Show( ex.Message, Resources.AppName ); }
         }
 
         public void LoadSetting()
