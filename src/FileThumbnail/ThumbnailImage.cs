@@ -69,7 +69,7 @@ namespace FileThumbnail
             string name = Path.Combine( _folder, Guid.NewGuid().ToString( "N" ) );
             TimeSpan ts = TimeSpan.FromMilliseconds( pos );
             bool ok = await VideoLibrary.Thumbnail.Frame( _path, ts, name + "_1.png", _width, -1, ct )
-                   && await VideoLibrary.Thumbnail.Frame( _path, ts, name + "_2.png", -1, _height, ct );
+                   && await VideoLibrary.Thumbnail.Frame( name + "_1.png", TimeSpan.Zero, name + "_2.png", -1, _height, ct );
             if ( ct.IsCancellationRequested ) return false;
             if ( ok )
             {
