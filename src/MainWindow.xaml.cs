@@ -125,7 +125,7 @@ namespace _3DPlayer
                     break;
                 case MediaEventArgs.EndState.Failed:
                     RefreshScenes();
-                    MessageBox.Show( this, Properties.Resources.E_Play + "\n" + _playList.ElementAtOrDefault( _playIndex ), Properties.Resources.AppName );
+                    MessageBox.Show( this, Properties.Resources.E_Play + "\n" + e.Message, Properties.Resources.AppName );
                     break;
                 case MediaEventArgs.EndState.Active:
                     if ( Mouse.LeftButton == MouseButtonState.Pressed ) DragMove();
