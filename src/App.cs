@@ -175,15 +175,14 @@ public partial class App : Application
 	public static void MediaShortCut(string file, bool secret)
 	{
 		secret = secret || SecretMode;
-		// Despite its name, fileNull is true when the file exists.
-		bool fileNull = File.Exists(file);
+		bool fileExists = File.Exists(file);
 		string args = (secret ? "/sec" : "") + " " + (AutoMode ? "/auto" : "");
 		string strPath = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 		Libs.ShortData sharr = new Libs.ShortData
 		{
 			linkFile = Path.Combine(strPath, _3DPlayer.Properties.Resources.AppName + (secret ? "(sec)" : "") + ".lnk"),
 			description = secret ? "Secret Mode" : "Normal Mode",
-			argment = (fileNull ? "\"" + file + "\"" : "") + " " + args,
+			argment = (fileExists ? "\"" + file + "\"" : "") + " " + args,
 			japan = (_3DPlayer.Properties.Resources.Culture.LCID == 1041),
 			iconNo = secret ? 1 : 0
 		};
@@ -197,7 +196,7 @@ public partial class App : Application
 			{
 				protocol = ArgsURL,
 				moduleIcon = secret ? SecretIcon : ModuleIcon,
-				files = fileNull ? "[\"" + file + "\"]" : ""
+				files = fileExists ? "[\"" + file + "\"]" : ""
 			};
 		}
 
