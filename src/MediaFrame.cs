@@ -169,7 +169,7 @@ namespace _3DPlayer
         {
             if( _media == null ) return;
 
-            bool bOldPlayed = isVideo;
+            bool bOldVideo  = isVideo;
             bool bOldMusic  = isMusic;
             string strExt = System.IO.Path.GetExtension(strName).ToLower();
             isVideo = 0 <= Array.IndexOf( MediaExtensions.Video, strExt );
@@ -178,7 +178,7 @@ namespace _3DPlayer
 
             // The outgoing file's position is saved before the new source replaces it. Reading it
             // after the source change would record the new file instead.
-            if( bOldMusic || bOldPlayed )
+            if( bOldMusic || bOldVideo )
             {
                 _thumb.Cancel();
                 _media.Pause();
@@ -189,7 +189,7 @@ namespace _3DPlayer
                 {
                     Settings.Default.MovieList.Rep(file, pos, null);
                 }
-                if ( bOldPlayed )
+                if ( bOldVideo )
                 {
                     // Scene thumbnails are stored only for video and only when a thumbnail set
                     // exists; music saves the position alone.
