@@ -238,9 +238,8 @@ public partial class App : Application
 
 	public static void AboutDlg(nint hwnd)
 	{
-		string vecter = StoreApp ? "https://blog.example/article/3DPlayer.html" : "https://downloads.example/soft/3DPlayer.html";
 		VerInfo.Title = _3DPlayer.Properties.Resources.AppName + " Version " + App.VerInfo.VersionStr;
-		VerInfo.VectorUrl = vecter;
+		VerInfo.VectorUrl = StoreApp ? "https://blog.example/article/3DPlayer.html" : "https://downloads.example/soft/3DPlayer.html";
 		VerInfo.Copyright = "Copyright 2013-2026.";
 		VerInfo.IconImage = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/images/3DPlayer.ico"));
 		VerInfo.DarkMode =  DarkMode;
