@@ -36,11 +36,10 @@ namespace _3DPlayer
 
                 // Dialog filter made of label|pattern pairs. The first entry joins every video,
                 // image and music pattern, and the image types get their own fixed entries.
-                string    wv = $"All Media Files|{v};{i};{s}|" +
+                return $"All Media Files|{v};{i};{s}|" +
                                 $"Video Files({v})|{v}|" + 
                                 $"Music Files({s})|{s}|" +  
                                 "JPEG Files(*.jpg;*.jpeg)|*.jpg;*.jpeg|GIF Files(*.gif)|*.gif|BMP Files(*.bmp)|*.bmp|PNG Files(*.png)|*.png";
-                return wv;
             }
         }
     }
