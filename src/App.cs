@@ -202,7 +202,7 @@ public partial class App : Application
 
 		// A shortcut to an existing file is named after that file, which overrides the app-name
 		// link chosen above.
-		if (File.Exists(file))
+		if (fileExists)
 		{
             sharr.linkFile = Path.Combine(strPath, Path.GetFileNameWithoutExtension(file) + ".lnk");
         }
